@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Terminal
+{
+    public partial class App : Application
+    {
+    }
+}
