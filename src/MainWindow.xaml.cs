@@ -275,7 +275,7 @@ namespace Terminal
                             }
                             catch (Exception ex)
                             {
-                                Console.WriteLine(ex.Message.ToString());
+                                MessageBox.Show(ex.Message, Properties.Resources.Error);
                             }
                         }
                     }
@@ -492,6 +492,15 @@ namespace Terminal
                     {
                         serialPort = tmpSerial;
                         serialPort.Open();
+                        serialPort.DataReceived += DataReceivedHandler;
+                        testcheck = false;
+
+                        disconnect_Checker = new Thread(SerialPort_Disconnected_Checker);
+                        disconnect_Checker.Start();
+
+                        portOpenButton.Content = Properties.Resources.Close;
+                        portUpdateButton.IsEnabled = true;
+                        openstate = true;
                     }
                     catch (Exception ex)
                     {
@@ -507,8 +516,8 @@ namespace Terminal
             {
                 serialPort.PortName = portComboBox.SelectedItem.ToString();
 
-                // A baud text that is not a number keeps the port's previous BaudRate.
-                if (Int32.TryParse(boudRate.Text, out int v))
+                // A baud text that is not a positive number keeps the port's previous BaudRate.
+                if (Int32.TryParse(boudRate.Text, out int v) && v > 0)
                 {
                     serialPort.BaudRate = v;
                 }
@@ -653,7 +662,9 @@ namespace Terminal
                 MessageBox.Show(ex.Message, Properties.Resources.Error);
             }
 
+            logch = false;
             Btn_capture.Content = "Capture";
+            logcheck.IsReadOnly = false;
             portOpenButton.Content = Properties.Resources.Open;
             portUpdateButton.IsEnabled = false;
             openstate = false;
@@ -665,7 +676,7 @@ namespace Terminal
             {
                 serialPort.PortName = portComboBox.SelectedItem.ToString();
 
-                if (Int32.TryParse(boudRate.Text, out int v))
+                if (Int32.TryParse(boudRate.Text, out int v) && v > 0)
                 {
                     serialPort.BaudRate = v;
                 }
@@ -936,8 +947,8 @@ namespace Terminal
             string receivedData = string.Empty;
 
             // DataReceived is raised on a thread-pool thread and calls can overlap. While one call
-            // is sleeping or reading, testcheck is set and later calls return at once. The bytes
-            // they signalled stay in the input buffer for a later ReadExisting.
+            // is sleeping, testcheck is set and later calls return at once. testcheck is cleared
+            // just before ReadExisting, so the bytes they signalled are read by it.
             if (testcheck)
             {
                 return;
@@ -976,6 +987,7 @@ namespace Terminal
                             terminal.Clear();
                             GC.Collect();
                         }
+                        testcheck = false;
                         receivedData = serialPort.ReadExisting();
                         AppendTerminal(receivedData);
                     }
@@ -1078,7 +1090,7 @@ namespace Terminal
         {
             int sendsize = 0;
 
-            // The chunk size is baud/192 bytes for the listed rates. For example, 9600 baud gives
+            // The chunk size is baud/192 bytes, and at least 1 byte. For example, 9600 baud gives
             // 50 bytes, and 115200 gives 600. Each write blocks until the driver takes the chunk,
             // so the chunk size sets how often the progress bar moves.
             switch (serialPort.BaudRate)
@@ -1111,6 +1123,7 @@ namespace Terminal
                     sendsize = 4800;
                     break;
                 default:
+                    sendsize = Math.Max(1, serialPort.BaudRate / 192);
                     break;
             }
 
@@ -1235,9 +1248,8 @@ namespace Terminal
                     mi.repeat = changeformacro(0, Repeat.Text);
                     mi.delay = changeformacro(1, Delay.Text);
 
-                    // Only repeat is checked here. A repeat of 0 starts the endless mode described
-                    // in execmacro.
-                    if (mi.repeat != -1)
+                    // A repeat of 0 starts the endless mode described in execmacro.
+                    if (mi.repeat != -1 && mi.delay != -1)
                     {
                         macrocheck = false;
                         macrothread.Start(mi);
@@ -1756,6 +1768,7 @@ namespace Terminal
 
                         this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(delegate
                         {
+                            logch = false;
                             Btn_capture.Content = "Capture";
                             logcheck.IsReadOnly = false;
                             portOpenButton.Content = Properties.Resources.Open;

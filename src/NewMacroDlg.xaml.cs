@@ -1,6 +1,6 @@
 /*
  * Small dialog that asks for a macro file name and reports the result through static fields: value
- * gets the typed text, and isok is true after OK and false after Cancel.
+ * gets the typed text, and isok is true after OK and false otherwise.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -19,6 +19,7 @@ namespace Terminal
         public NewMacroDlg()
         {
             InitializeComponent();
+            isok = false;
             TBox_macrofilename.Focus();
         }
         private void Macro_Filename_KeyDown_Event(object sender, KeyEventArgs e)

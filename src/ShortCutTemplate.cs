@@ -66,7 +66,7 @@ namespace Terminal
 
             // Read-only, so its text is set only by the key handler below.
             TextBox shortcutTextBox = new TextBox() { VerticalContentAlignment = VerticalAlignment.Center, IsReadOnly = true };
-            shortcutTextBox.KeyDown += ShortcutTextBox_PreviewKeyDown;
+            shortcutTextBox.PreviewKeyDown += ShortcutTextBox_PreviewKeyDown;
             Grid.SetRow(shortcutTextBox, 1);
             Grid.SetColumn(shortcutTextBox, 2);
             new_shortcut_edit_table.Children.Add(shortcutTextBox);
@@ -131,11 +131,12 @@ namespace Terminal
             comboBox.Items.Add("Shortcut Tab");
             // Without the folder only the four fixed entries are offered; DirectoryInfo.GetFiles
             // in GetFileList would otherwise throw for a missing folder.
-            if (Directory.Exists(macrolocation.Text) == false) return;
-
-            foreach (string file in FileControl.GetFileList(macrolocation.Text, ".macro", true))
+            if (Directory.Exists(macrolocation.Text))
             {
-                comboBox.Items.Add(file);
+                foreach (string file in FileControl.GetFileList(macrolocation.Text, ".macro", true))
+                {
+                    comboBox.Items.Add(file);
+                }
             }
             if (comboBox.Items.IndexOf(value) >= 0)
             {
