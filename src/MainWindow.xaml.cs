@@ -1096,31 +1096,31 @@ namespace Terminal
             switch (serialPort.BaudRate)
             {
                 case 4800:
-                    sendsize = 25;
+                    sendsize = Constants.baud4800_Unit;
                     break;
                 case 9600:
-                    sendsize = 50;
+                    sendsize = Constants.baud9600_Unit;
                     break;
                 case 19200:
-                    sendsize = 100;
+                    sendsize = Constants.baud19200_Unit;
                     break;
                 case 38400:
-                    sendsize = 200;
+                    sendsize = Constants.baud38400_Unit;
                     break;
                 case 57600:
-                    sendsize = 300;
+                    sendsize = Constants.baud57600_Unit;
                     break;
                 case 115200:
-                    sendsize = 600;
+                    sendsize = Constants.baud115200_Unit;
                     break;
                 case 230400:
-                    sendsize = 1200;
+                    sendsize = Constants.baud230400_Unit;
                     break;
                 case 460800:
-                    sendsize = 2400;
+                    sendsize = Constants.baud460800_Unit;
                     break;
                 case 921600:
-                    sendsize = 4800;
+                    sendsize = Constants.baud921600_Unit;
                     break;
                 default:
                     sendsize = Math.Max(1, serialPort.BaudRate / 192);
