@@ -214,7 +214,7 @@ namespace Terminal
             // CBox_macrolist this first empties the edit table. Reselecting below reloads it.
             comboBox.Items.Clear();
 
-            List<string> list = Functions.FileControl.GetFileList(TBox_macrolocation.Text, ".macro", true);
+            List<string> list = Functions.FileControl.GetFileList(TBox_macrolocation.Text, Constants.Macro_File_Extension, true);
 
             foreach (var item in list)
             {
@@ -259,7 +259,7 @@ namespace Terminal
                     {
                         DirectoryInfo di = new DirectoryInfo(TBox_macrolocation.Text);
 
-                        String filepath = TBox_macrolocation.Text + "\\" + text + ".macro";
+                        String filepath = TBox_macrolocation.Text + "\\" + text + Constants.Macro_File_Extension;
                         if (!File.Exists(filepath))
                         {
                             try
@@ -294,7 +294,7 @@ namespace Terminal
                 {
                     // Only the file whose name exactly matches the selection plus ".macro" is
                     // deleted.
-                    if (fileInfo.Name.Equals(CBox_macrolist.SelectedValue.ToString() + ".macro"))
+                    if (fileInfo.Name.Equals(CBox_macrolist.SelectedValue.ToString() + Constants.Macro_File_Extension))
                     {
                         fileInfo.Delete();
                     }
@@ -350,7 +350,7 @@ namespace Terminal
                 if (TBox_macrolocation.Text != "" && CBox_macrolist.SelectedValue != null)
                 {
                     // The macro file is overwritten in full with every current row.
-                    StreamWriter sw = new StreamWriter(TBox_macrolocation.Text + "\\" + CBox_macrolist.SelectedValue.ToString() + ".macro");
+                    StreamWriter sw = new StreamWriter(TBox_macrolocation.Text + "\\" + CBox_macrolist.SelectedValue.ToString() + Constants.Macro_File_Extension);
                     for (int i = 0; i < macroTemplate.macroTextlist.Count; i++)
                     {
                         // Macro file format is one line per row: text, repeat and delay separated
@@ -372,7 +372,7 @@ namespace Terminal
 
                 foreach (FileInfo fileInfo in fi)
                 {
-                    if (fileInfo.Name.Equals(CBox_macrolist.SelectedValue.ToString() + ".macro"))
+                    if (fileInfo.Name.Equals(CBox_macrolist.SelectedValue.ToString() + Constants.Macro_File_Extension))
                     {
                         string[] lines = System.IO.File.ReadAllLines(TBox_macrolocation.Text + "\\" + fileInfo.Name);
 
@@ -1244,7 +1244,7 @@ namespace Terminal
 
                     macrothread = new Thread(new ParameterizedThreadStart(execmacro));
                     Macroinfo mi = new Macroinfo();
-                    mi.location = TBox_macrolocation.Text + "\\" + CBox_execmacro.SelectedValue.ToString() + ".macro";
+                    mi.location = TBox_macrolocation.Text + "\\" + CBox_execmacro.SelectedValue.ToString() + Constants.Macro_File_Extension;
                     mi.repeat = changeformacro(0, Repeat.Text);
                     mi.delay = changeformacro(1, Delay.Text);
 
@@ -1283,7 +1283,7 @@ namespace Terminal
                     macrothread = new Thread(new ParameterizedThreadStart(execmacro));
             
                     Macroinfo mi = new Macroinfo();
-                    mi.location = TBox_macrolocation.Text + "\\" + e.Parameter + ".macro";
+                    mi.location = TBox_macrolocation.Text + "\\" + e.Parameter + Constants.Macro_File_Extension;
                     mi.repeat = 1;
 
                     if (mi.repeat != -1)
@@ -1518,7 +1518,7 @@ namespace Terminal
 
             // The key text has the form "Ctrl+Shift+F1". The last part is the key, and every
             // earlier part is a modifier.
-            String[] keylist = keys.Split('+');
+            String[] keylist = keys.Split(Constants.Key_Splitter);
 
             try
             {
@@ -1550,19 +1550,19 @@ namespace Terminal
 
             RoutedCommand mycommand = new RoutedCommand();
 
-            if (function.Equals("Expand Tab"))
+            if (function.Equals(Constants.Expand_Tab))
             {
                 CommandBindings.Add(new CommandBinding(mycommand, TabExpand));
             }
-            else if (function.Equals("Setting Tab"))
+            else if (function.Equals(Constants.Setting_Tab))
             {
                 CommandBindings.Add(new CommandBinding(mycommand, Open_SettingTab));
             }
-            else if (function.Equals("Macro Tab"))
+            else if (function.Equals(Constants.Macro_Tab))
             {
                 CommandBindings.Add(new CommandBinding(mycommand, Open_MacroTab));
             }
-            else if (function.Equals("Shortcut Tab"))
+            else if (function.Equals(Constants.Shortcut_Tab))
             {
                 CommandBindings.Add(new CommandBinding(mycommand, Open_ShortcutTab));
             }
@@ -1629,12 +1629,12 @@ namespace Terminal
         {
             // setting.ini holds key=value lines, and shortcut.ini holds action, a tab, then keys,
             // both in the current directory. Both files are rewritten in full on each close.
-            StreamWriter streamSettingWriter = new StreamWriter(Environment.CurrentDirectory + "\\setting.ini");
-            StreamWriter streamShortcutWriter = new StreamWriter(Environment.CurrentDirectory + "\\shortcut.ini");
+            StreamWriter streamSettingWriter = new StreamWriter(Environment.CurrentDirectory + Constants.Setting_File_Name);
+            StreamWriter streamShortcutWriter = new StreamWriter(Environment.CurrentDirectory + Constants.Shortcut_File_Name);
 
-            WriteSetting(streamSettingWriter, "Log Location", TBox_loglocation.Text);
-            WriteSetting(streamSettingWriter, "Macro Repeat", Repeat.Text);
-            WriteSetting(streamSettingWriter, "Macro Location", TBox_macrolocation.Text);
+            WriteSetting(streamSettingWriter, SettingKeys.Log_Location, TBox_loglocation.Text);
+            WriteSetting(streamSettingWriter, SettingKeys.Macro_Repeat, Repeat.Text);
+            WriteSetting(streamSettingWriter, SettingKeys.Macro_Location, TBox_macrolocation.Text);
 
             for(int i=0; i<macro_Mappings.Count; i++)
             {
@@ -1657,8 +1657,8 @@ namespace Terminal
 
         void LoadSettings()
         {
-            string settingPath = Environment.CurrentDirectory + "\\setting.ini";
-            string shortcutPath = Environment.CurrentDirectory + "\\shortcut.ini";
+            string settingPath = Environment.CurrentDirectory + Constants.Setting_File_Name;
+            string shortcutPath = Environment.CurrentDirectory + Constants.Shortcut_File_Name;
 
             // Empty files are created on first run so the readers below can open them.
             if (!File.Exists(settingPath))
@@ -1673,8 +1673,8 @@ namespace Terminal
                 fs.Close();
             }
 
-            StreamReader streamReader = new StreamReader(Environment.CurrentDirectory + "\\setting.ini");
-            StreamReader shortcutReader = new StreamReader(Environment.CurrentDirectory + "\\shortcut.ini");
+            StreamReader streamReader = new StreamReader(Environment.CurrentDirectory + Constants.Setting_File_Name);
+            StreamReader shortcutReader = new StreamReader(Environment.CurrentDirectory + Constants.Shortcut_File_Name);
 
             while (streamReader.Peek() >= 0)
             {
@@ -1702,7 +1702,7 @@ namespace Terminal
         {
             switch (key)
             {
-                case "Log Location":
+                case SettingKeys.Log_Location:
                     if (value != string.Empty)
                     {
                         TBox_loglocation.Text = value;
@@ -1719,10 +1719,10 @@ namespace Terminal
                     }
                     break;
 
-                case "Macro Repeat":
+                case SettingKeys.Macro_Repeat:
                     Repeat.Text = value;
                     break;
-                case "Macro Location":
+                case SettingKeys.Macro_Location:
                     TBox_macrolocation.Text = value;
                     break;
                 default:

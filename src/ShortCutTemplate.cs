@@ -125,15 +125,15 @@ namespace Terminal
 
             comboBox.Items.Clear();
 
-            comboBox.Items.Add("Expand Tab");
-            comboBox.Items.Add("Setting Tab");
-            comboBox.Items.Add("Macro Tab");
-            comboBox.Items.Add("Shortcut Tab");
+            comboBox.Items.Add(Constants.Expand_Tab);
+            comboBox.Items.Add(Constants.Setting_Tab);
+            comboBox.Items.Add(Constants.Macro_Tab);
+            comboBox.Items.Add(Constants.Shortcut_Tab);
             // Without the folder only the four fixed entries are offered; DirectoryInfo.GetFiles
             // in GetFileList would otherwise throw for a missing folder.
             if (Directory.Exists(macrolocation.Text))
             {
-                foreach (string file in FileControl.GetFileList(macrolocation.Text, ".macro", true))
+                foreach (string file in FileControl.GetFileList(macrolocation.Text, Constants.Macro_File_Extension, true))
                 {
                     comboBox.Items.Add(file);
                 }
