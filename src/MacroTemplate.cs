@@ -40,7 +40,7 @@ namespace Terminal
         public Grid AddMacroEditTable()
         {
             Grid grid_macro_info = new Grid();
-            FontFamily BoldFont = new System.Windows.Media.FontFamily("Consolas");
+            FontFamily consolasFont = new System.Windows.Media.FontFamily("Consolas");
             BrushConverter brushConverter = new BrushConverter();
 
             // Columns are a star-width text area, a 7-px gap, the 20-px remove button and a 7-px
@@ -54,7 +54,7 @@ namespace Terminal
             grid_macro_info.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(20) });
             grid_macro_info.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(7) });
 
-            TextBox macrotext = new TextBox { VerticalContentAlignment = VerticalAlignment.Center, FontFamily = BoldFont };
+            TextBox macrotext = new TextBox { VerticalContentAlignment = VerticalAlignment.Center, FontFamily = consolasFont };
             {
                 macrotext.KeyDown += MacroText_Enter_KeyBind;
                 Grid.SetRow(macrotext, 0);

@@ -28,7 +28,7 @@ namespace Terminal
 
         Thread disconnect_Checker;
         String buffer = String.Empty;
-        private bool testcheck;
+        private bool receivecheck;
 
         string log_File = string.Empty;
         bool logch = false;
@@ -493,7 +493,7 @@ namespace Terminal
                         serialPort = tmpSerial;
                         serialPort.Open();
                         serialPort.DataReceived += DataReceivedHandler;
-                        testcheck = false;
+                        receivecheck = false;
 
                         disconnect_Checker = new Thread(SerialPort_Disconnected_Checker);
                         disconnect_Checker.Start();
@@ -610,9 +610,9 @@ namespace Terminal
                     // Each open is therefore paired with exactly one subscription.
                     serialPort.DataReceived += DataReceivedHandler;
 
-                    // This clears a testcheck flag that may have been left set when a handler was
-                    // cut off by a close, so reading can resume.
-                    testcheck = false;
+                    // This clears a receivecheck flag that may have been left set when a handler
+                    // was cut off by a close, so reading can resume.
+                    receivecheck = false;
                     portOpenButton.Content = Properties.Resources.Close;
                     portUpdateButton.IsEnabled = true;
 
@@ -664,7 +664,7 @@ namespace Terminal
 
             logch = false;
             Btn_capture.Content = "Capture";
-            logcheck.IsReadOnly = false;
+            TBox_logfilename.IsReadOnly = false;
             portOpenButton.Content = Properties.Resources.Open;
             portUpdateButton.IsEnabled = false;
             openstate = false;
@@ -768,7 +768,7 @@ namespace Terminal
                     serialPort.Open();
                     serialPort.DataReceived += DataReceivedHandler;
 
-                    testcheck = false;
+                    receivecheck = false;
 
                     // Both buffers are emptied after reopening, so nothing queued under the old
                     // settings is sent or shown.
@@ -859,8 +859,8 @@ namespace Terminal
 
                 // "DropDownScrollViewer" is the part name in the default ComboBox template.
                 // Scrolling it to the top shows the newest history entry.
-                ScrollViewer ScrollViewer = sendBox.Template.FindName("DropDownScrollViewer", sendBox) as ScrollViewer;
-                ScrollViewer.ScrollToTop();
+                ScrollViewer scrollViewer = sendBox.Template.FindName("DropDownScrollViewer", sendBox) as ScrollViewer;
+                scrollViewer.ScrollToTop();
             }
 
         }
@@ -947,13 +947,13 @@ namespace Terminal
             string receivedData = string.Empty;
 
             // DataReceived is raised on a thread-pool thread and calls can overlap. While one call
-            // is sleeping, testcheck is set and later calls return at once. testcheck is cleared
-            // just before ReadExisting, so the bytes they signalled are read by it.
-            if (testcheck)
+            // is sleeping, receivecheck is set and later calls return at once. receivecheck is
+            // cleared just before ReadExisting, so the bytes they signalled are read by it.
+            if (receivecheck)
             {
                 return;
             }
-            testcheck = true;
+            receivecheck = true;
             // Waiting 50 ms lets more bytes arrive, so one ReadExisting picks up a larger block
             // instead of a few bytes per event.
             Thread.Sleep(50);
@@ -987,7 +987,7 @@ namespace Terminal
                             terminal.Clear();
                             GC.Collect();
                         }
-                        testcheck = false;
+                        receivecheck = false;
                         receivedData = serialPort.ReadExisting();
                         AppendTerminal(receivedData);
                     }
@@ -1009,7 +1009,7 @@ namespace Terminal
                 receivedData = string.Empty;
             }
 
-            testcheck = false;
+            receivecheck = false;
 
         }
         #endregion
@@ -1302,9 +1302,9 @@ namespace Terminal
                 }
             }
         }
-        private void execmacro(object name)
+        private void execmacro(object info)
         {
-            Macroinfo mi = (Macroinfo)name;
+            Macroinfo mi = (Macroinfo)info;
 
             try
             {
@@ -1770,7 +1770,7 @@ namespace Terminal
                         {
                             logch = false;
                             Btn_capture.Content = "Capture";
-                            logcheck.IsReadOnly = false;
+                            TBox_logfilename.IsReadOnly = false;
                             portOpenButton.Content = Properties.Resources.Open;
                             portUpdateButton.IsEnabled = false;
                         }));
@@ -1803,7 +1803,7 @@ namespace Terminal
                         MessageBox.Show("부적절한 경로명입니다.");
                         return;
                     }
-                    if (logcheck.Text.Equals(""))
+                    if (TBox_logfilename.Text.Equals(""))
                     {
                         MessageBox.Show("파일명을 입력해주세요");
                         return;
@@ -1812,7 +1812,7 @@ namespace Terminal
                     // The log name is "<name>_<port>_yyMMdd-HHmmss-log.txt", for example
                     // "test_COM3_yyMMdd-HHmmss-log.txt". log_File starts with a backslash so it
                     // can be appended to the folder path.
-                    log_File = "\\" + logcheck.Text + "_" + serialPort.PortName + "_" + DateTime.Now.ToString("yyMMdd-HHmmss") + "-log.txt";
+                    log_File = "\\" + TBox_logfilename.Text + "_" + serialPort.PortName + "_" + DateTime.Now.ToString("yyMMdd-HHmmss") + "-log.txt";
 
                     string filepath = TBox_loglocation.Text + log_File;
 
@@ -1836,7 +1836,7 @@ namespace Terminal
                     // logch turns on sendlog, so data is written only from this point on.
                     logch = true;
                     Btn_capture.Content = "Stop";
-                    logcheck.IsReadOnly = true;
+                    TBox_logfilename.IsReadOnly = true;
                 }
                 else
                 {
@@ -1848,7 +1848,7 @@ namespace Terminal
             {
                 logch = false;
                 Btn_capture.Content = "Capture";
-                logcheck.IsReadOnly = false;
+                TBox_logfilename.IsReadOnly = false;
             }
 
 

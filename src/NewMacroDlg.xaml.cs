@@ -36,13 +36,13 @@ namespace Terminal
             }
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void Cancel_Button_Click(object sender, RoutedEventArgs e)
         {
             isok = false;
             this.Close();
         }
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void Accept_Button_Click(object sender, RoutedEventArgs e)
         {
             value = TBox_macrofilename.Text;
             isok = true;
