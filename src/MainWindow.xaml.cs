@@ -195,8 +195,6 @@ namespace Terminal
         }
         private void DropDownOpendMacroUpdate(object sender, EventArgs e)
         {
-            var selectedItem = (sender as ComboBox).SelectedItem;
-
             DirectoryInfo di = new DirectoryInfo(TBox_macrolocation.Text);
 
             macroupdate(sender, di);
@@ -482,15 +480,12 @@ namespace Terminal
 
             if (!serialPort.IsOpen)
             {
-                var tmpSerial = serialPort;
-
                 // If the new settings fail, the port is reopened as it stands. Settings applied
                 // before the failing step remain on it.
                 if (!IsUpdatable())
                 {
                     try
                     {
-                        serialPort = tmpSerial;
                         serialPort.Open();
                         serialPort.DataReceived += DataReceivedHandler;
                         receivecheck = false;
